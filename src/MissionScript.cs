@@ -1,0 +1,55 @@
+using UnityEngine;
+
+public class MissionScript : MonoBehaviour
+{
+    private bool initialized = false;
+
+    public static MissionScript instance { get; private set; }
+
+    public MissionData currentMission;
+
+    /// <summary>
+    /// The flag stops a second set-up on an object kept alive across scene loads.
+    /// </summary>
+    void Awake()
+    {
+        if (initialized)
+        {
+            return;
+        }
+
+        DontDestroyOnLoad(gameObject);
+        currentMission = Mission.currentMissionData;
+        instance = this;
+
+        initialized = true;
+    }
+
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+        currentMission = Mission.currentMissionData;
+    }
+
+    /// <summary>
+    /// Quit and Retry make the same call with false.
+    /// </summary>
+    public void Quit()
+    {
+        Mission.Retry(false);
+    }
+
+    public void Retry()
+    {
+        Mission.Retry(false);
+    }
+
+    public void Complete()
+    {
+        Mission.Complete();
+    }
+}
