@@ -31,7 +31,7 @@ public static class User
         // passed profile.
         Store(anUserData);
 
-        if (Game.platform.currentPlatform != GamePlatformData.SupportedPlatforms.Windows)
+        if (Game.platform.currentPlatform != GamePlatformData.SupportedPlatforms.Standalone)
         {
             saveLocation = SaveLocations.PersistantPath;
         }
