@@ -156,7 +156,7 @@ public class BomberScript : SoldierScript
 		}
 
 		// Fallback floor height used when the downward ray below misses.
-		floorY = gameObject.transform.position.z;
+		floorY = gameObject.transform.position.y;
 		// The probe starts at a height of 1 and reaches down 50 units, looking only at the masked
 		// layers.
 		ray = new Ray(gameObject.transform.position.SetY(1.0f), Vector3.down);

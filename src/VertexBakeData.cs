@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 [System.Serializable]
 public class VertexBakeData {
-    public string name = "DefaultVertexBake";
+    public string name = "DefaultBake";
     public int skyType;
     public int sampleLevel;
     public bool bakeAO;

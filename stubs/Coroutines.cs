@@ -46,11 +46,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		internal static void StopAll(MonoBehaviour anOwner)
-		{
-			foreach (Coroutine c in s_Running) if (ReferenceEquals(c.m_Owner, anOwner)) c.m_Done = true;
-		}
-
 		void Advance()
 		{
 			try

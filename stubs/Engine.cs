@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
-		public static float unscaledTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -42,7 +41,6 @@ namespace UnityEngine
 			Time.unscaledDeltaTime = aDeltaTime;
 			Time.deltaTime = aDeltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.unscaledTime += aDeltaTime;
 			Time.realtimeSinceStartup += aDeltaTime;
 
 			for (int i = 0; i < behaviours.Count; i++)

@@ -47,7 +47,7 @@ namespace UnityEngine
 		// The first active scene object with that name.
 		public static GameObject Find(string name)
 		{
-			foreach (GameObject go in Engine.objects.ToArray())
+			foreach (GameObject go in Engine.objects)
 				if (!go.m_Destroyed && go.m_Name == name && go.activeInHierarchy) return go;
 			return null;
 		}
@@ -72,14 +72,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-
-		public T[] GetComponents<T>()
-		{
-			List<T> found = new List<T>();
-			foreach (Component c in m_Components)
-				if (!c.m_Destroyed && c is T) found.Add((T)(object)c);
-			return found.ToArray();
-		}
 
 		public Component GetComponentInChildren(Type type, bool includeInactive = false)
 		{

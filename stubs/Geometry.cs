@@ -1,6 +1,5 @@
 // A stand-in for the game engine's geometry types, layers and platforms (not the engine itself).
 using System;
-using System.Globalization;
 using System.IO;
 using Newtonsoft.Json.Linq;
 
@@ -62,18 +61,12 @@ namespace UnityEngine
 			}
 			return aFar >= 0f;
 		}
-
-		public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
 	}
 
 	public struct Rect
 	{
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
-		}
 	}
 
 	public struct Ray
@@ -85,7 +78,6 @@ namespace UnityEngine
 		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
 		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
 		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
-		public override string ToString() { return "Origin: " + m_Origin + ", Dir: " + m_Direction; }
 	}
 
 	public struct RaycastHit

@@ -79,7 +79,7 @@ namespace UnityEngine
 		}
 
 		public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-		public static object FromJson(string json, Type type)
+		static object FromJson(string json, Type type)
 		{
 			if (string.IsNullOrEmpty(json)) return null;
 			object result = Serialization.Create(type);
@@ -87,7 +87,7 @@ namespace UnityEngine
 			return result;
 		}
 
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
+		static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{
 			try
 			{

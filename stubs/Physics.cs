@@ -22,7 +22,7 @@ namespace UnityEngine
 		public bool isTrigger;
 
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+		public Rigidbody attachedRigidbody { get { return m_GameObject.GetComponentInParent<Rigidbody>(); } }
 
 		// The world bounds of a local box: the box of its 8 transformed corners.
 		internal Bounds WorldBounds(Bounds aLocal)
@@ -57,14 +57,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-
-		public override Bounds bounds { get { return WorldBounds(new Bounds(center, Vector3.one * (radius * 2f))); } }
-	}
-
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
@@ -80,8 +72,6 @@ namespace UnityEngine
 		public bool useGravity = true;
 		public bool isKinematic;
 		public float mass = 1f;
-		public float drag;
-		public float angularDrag = 0.05f;
 		public RigidbodyConstraints constraints;
 
 		public bool freezeRotation
@@ -133,7 +123,6 @@ namespace UnityEngine
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
@@ -141,7 +130,7 @@ namespace UnityEngine
 		{
 			hitInfo = new RaycastHit();
 			bool hit = false;
-			foreach (GameObject go in Engine.objects.ToArray())
+			foreach (GameObject go in Engine.objects)
 			{
 				if (go.m_Destroyed || (layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy) continue;
 				foreach (Component c in go.m_Components)
@@ -166,10 +155,6 @@ namespace UnityEngine
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask)
 		{
 			RaycastHit hitInfo;
-			return Linecast(start, end, out hitInfo, layerMask);
-		}
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
-		{
 			Vector3 direction = end - start;
 			return Raycast(new Ray(start, direction), out hitInfo, direction.magnitude, layerMask);
 		}

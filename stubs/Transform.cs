@@ -42,7 +42,6 @@ namespace UnityEngine
 
 		// Setting parent keeps the world position, rotation and scale, as the engine's setter does.
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		public Transform root { get { return (object)m_Parent == null ? this : m_Parent.root; } }
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
@@ -70,7 +69,6 @@ namespace UnityEngine
 
 		public int childCount { get { return m_Children.Count; } }
 		public Transform GetChild(int index) { return m_Children[index]; }
-		public int GetSiblingIndex() { return (object)m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
 		public IEnumerator GetEnumerator()
 		{
 			for (int i = 0; i < m_Children.Count; i++) yield return m_Children[i];
@@ -93,7 +91,6 @@ namespace UnityEngine
 			p = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
 			return (object)m_Parent == null ? p : m_Parent.TransformPoint(p);
 		}
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			if ((object)m_Parent != null) p = m_Parent.InverseTransformPoint(p);
@@ -102,7 +99,6 @@ namespace UnityEngine
 			return new Vector3(s.x != 0f ? p.x / s.x : 0f, s.y != 0f ? p.y / s.y : 0f, s.z != 0f ? p.z / s.z : 0f);
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }

@@ -1,0 +1,31 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameTests
+{
+    [Fact]
+    public void StartBringsUpEverySubsystemAndEndsSitelocked()
+    {
+        if (Isolated.Run(this)) return;
+
+        GameObject game = new GameObject("_Game");
+        game.SetActive(false);
+        GameScript gameScript = game.AddComponent<GameScript>();
+        gameScript.platform.autoDetect = true;
+        gameScript.platform.currentPlatform = GamePlatformData.SupportedPlatforms.Unknown;
+        gameScript.branding.sitelockData.redirect = true;
+        gameScript.branding.sitelockData.redirectURL = "http://play.example/\"a\\b";
+        game.SetActive(true);
+        Engine.Step();
+
+        Assert.Equal(GamePlatformData.SupportedPlatforms.Standalone, Game.platform.currentPlatform);
+        Assert.False(Game.platform.isMobile);
+        Assert.True(ThirdPartyApi.api is ZennodorApi);
+        Assert.NotNull(User.userData);
+        Assert.NotNull(Campaign.dataList);
+        Assert.Equal(GameStateData.States.Sitelocked, gameScript.state.currentState);
+        Assert.Equal("Eval: window.top.location.href = \"http://play.example/\\\"a\\\\b\"", Application.externalCalls.Last());
+        Assert.Null(Level.currentLevel);
+    }
+}
