@@ -72,6 +72,7 @@ namespace UnityEngine
 			}
 			objects.RemoveAll(o => o.m_Destroyed);
 			behaviours.RemoveAll(b => b.m_Destroyed);
+			Input.EndFrame();
 		}
 
 		static bool IsLive(MonoBehaviour b) { return !b.m_Destroyed && b.m_Enabled && b.m_Awoken && b.m_GameObject.activeInHierarchy; }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -37,6 +38,13 @@ public static class Isolated
             catch (TargetInvocationException e)
             {
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
+
+            // The engine logs what a script throws and goes on; a test fails on it all the same.
+            IList exceptions = (IList)context.LoadFromAssemblyName(new AssemblyName("UnityEngine")).GetType("UnityEngine.Engine").GetField("exceptions").GetValue(null);
+            if (exceptions.Count > 0)
+            {
+                ExceptionDispatchInfo.Capture((Exception)exceptions[0]).Throw();
             }
         }
         return true;
