@@ -12,7 +12,7 @@ using System.Runtime.Loader;
 /// </summary>
 public static class Isolated
 {
-    static readonly string[] ownAssemblies = { "UnityEngine", "Assembly-CSharp", "Host", "tests" };
+    static readonly string[] ownAssemblies = { "UnityEngine", "Assembly-CSharp", "Host", "tests", "System.Runtime.Serialization.Formatters" };
 
     /// <summary>
     /// In the default context it runs the calling test again in a fresh context and returns true;
