@@ -15,7 +15,7 @@ public static class TestGame
     /// </summary>
     public static GameScript Start()
     {
-        File.Delete(profile);
+        if (File.Exists(profile)) File.Delete(profile);
         GameScript gameScript = Scene.Load(GameStateData.Scenes.Level);
         Engine.Step();
         return gameScript;
