@@ -110,7 +110,8 @@ public class SoldierScript : MonoBehaviour
 		if(Game.state.paused || Mission.active == false) return;
 
 		deltaTime = Time.deltaTime;
-		active = Players.IsPlayerInRange(transform.position, activeRangeZ);
+		// A dead soldier is no longer active, so it stops firing.
+		active = state != States.Dead && Players.IsPlayerInRange(transform.position, activeRangeZ);
 
 		UpdateSpecific();
 	}

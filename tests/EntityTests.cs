@@ -1,0 +1,575 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 12-19: cameras, enemies, soldiers, civilians, animals, projectiles, effects and the small
+/// behaviours, each on an empty road with a player and its camera as Mission.Build makes them.
+/// </summary>
+public class EntityTests
+{
+    /// <summary>
+    /// The game started, then the player and its camera made and the mission started, as Mission
+    /// Build and Start do; the player drives at 10 units a second from z 0.
+    /// </summary>
+    static PlayerScript Arena()
+    {
+        TestGame.Start();
+        PlayerScript player = Players.Create(User.details.player);
+        Cameras.Create(player.gameObject);
+        Mission.Start();
+        return player;
+    }
+
+    static GameObject Spawn(string aPath, Vector3 aPosition)
+    {
+        GameObject spawned = Loader.LoadGameObject(aPath);
+        spawned.transform.position = aPosition;
+        return spawned;
+    }
+
+    static GameObject Box(string aName, int aLayer, Vector3 aPosition, Vector3 aSize)
+    {
+        GameObject box = new GameObject(aName);
+        box.layer = aLayer;
+        box.transform.position = aPosition;
+        box.AddComponent<BoxCollider>().size = aSize;
+        return box;
+    }
+
+    static Collision Hit(Component aCollider, Vector3 aNormal)
+    {
+        return new Collision(aCollider.GetComponent<Collider>(), aCollider.transform.position, aNormal);
+    }
+
+    static int Effect(string aName)
+    {
+        return Effects.parentObject.GetComponentsInChildren<Transform>(true).Count(t => t.name == aName);
+    }
+
+    static int Count(string anAchievement)
+    {
+        return User.achievementData.achievements.First(a => a.name == anAchievement).count;
+    }
+
+    static void Wait(float aSeconds)
+    {
+        for (int i = 0; i < System.Math.Round(aSeconds * 60f); i++) Engine.Step();
+    }
+
+    static void Near(float anExpected, float anActual)
+    {
+        Assert.InRange(anActual, anExpected - 0.05f, anExpected + 0.05f);
+    }
+
+    static void Shoot(Vector3 aFrom, PlayerScript anOwner, int aDamage)
+    {
+        ProjectileScript bullet = Spawn("Projectiles/EnemyBullet_Prefab", aFrom).GetComponent<ProjectileScript>();
+        bullet.owner = anOwner;
+        bullet.damage = aDamage;
+        for (int i = 0; i < 60 && bullet != null; i++) Engine.Step();
+    }
+
+    [Fact]
+    public void CamerasRegisterFollowWithinTheClampShakeWidenOnATallScreenAndReset()
+    {
+        if (Isolated.Run(this)) return;
+
+        TestGame.Start();
+        CameraScript first = Cameras.Create();
+        CameraScript second = Cameras.Create();
+        Assert.Same(first, Cameras.currentCameraScript);
+        Assert.Equal(new[] { first, second }, Cameras.allCameras);
+        Assert.False(first.enabled || second.enabled);
+        Cameras.Enable();
+        Assert.True(first.enabled);
+
+        GameObject target = new GameObject("Target");
+        target.transform.position = new Vector3(30f, 3f, 50f);
+        Cameras.SetTarget(target);
+        // x clamped to 12 and set 2 aside, y flattened, z the target's plus 10.
+        Assert.Equal(new Vector3(14f, 0f, 60f), first.cameraTarget.transform.position);
+        target.transform.position = new Vector3(-25f, 3f, 70f);
+        Wait(10f);
+        Near(-20f, first.cameraTarget.transform.position.x);
+        Assert.Equal(80f, first.cameraTarget.transform.position.z);
+        Assert.Equal(first.offset, first.transform.localPosition);
+
+        Cameras.AddShake(1f);
+        float shaken = 0f;
+        for (int i = 0; i < 18; i++)
+        {
+            Engine.Step();
+            shaken = Mathf.Max(shaken, (first.transform.localPosition - first.offset).magnitude);
+        }
+        Assert.True(shaken > 0.05f);
+        Engine.Step();
+        Assert.Equal(first.offset, first.transform.localPosition);
+        Settings.video.screenShake = false;
+        Cameras.AddShake(1f);
+        Engine.Step();
+        Assert.Equal(first.offset, first.transform.localPosition);
+
+        Camera lens = first.GetComponent<Camera>();
+        Assert.Equal(60f, lens.fieldOfView);
+        Screen.width = 600;
+        Screen.height = 1000;
+        Engine.Step();
+        Near(60.7f, lens.fieldOfView);
+        Wait(0.5f);
+        Assert.Equal(70f, lens.fieldOfView);
+
+        Cameras.Disable();
+        Vector3 rest = first.cameraTarget.transform.position;
+        target.transform.position = Vector3.zero;
+        Engine.Step();
+        Assert.Equal(rest, first.cameraTarget.transform.position);
+
+        GameObject rig = first.cameraTarget;
+        Cameras.Reset();
+        Assert.Empty(Cameras.allCameras);
+        Engine.Step();
+        Assert.True(first == null && second == null && rig == null);
+    }
+
+    [Fact]
+    public void ProjectileHitsFlashAnEnemyAndTheLastLifeKillsItWithItsRewards()
+    {
+        if (Isolated.Run(this)) return;
+
+        PlayerScript player = Arena();
+        Players.AllowInput(false);
+        GameObject turret = Spawn("Enemies/EnemyTurret_Prefab", new Vector3(0f, 0f, 10f));
+        Engine.Step();
+        EnemyScript enemy = turret.GetComponent<EnemyScript>();
+        MeshRenderer model = turret.GetComponentInChildren<MeshRenderer>();
+
+        Shoot(new Vector3(0f, 0.5f, 5f), player, 1);
+        Assert.Equal(2, enemy.lives);
+        Assert.Same(enemy.hitMaterial, model.sharedMaterial);
+        Assert.Equal(1, Effect("BulletImpact_PS(Clone)"));
+        Wait(0.1f);
+        Assert.Equal("Default_Material", model.sharedMaterial.name);
+        Assert.Equal(0, player.score);
+
+        Shoot(new Vector3(0f, 0.5f, 5f), player, 2);
+        Assert.True(turret == null);
+        Assert.Empty(Enemies.allEnemies);
+        Assert.Equal(10, player.score);
+        Assert.Equal(1, player.enemiesKilled);
+        Assert.Equal(1, Count("Killer"));
+        Assert.Same(Effects.parentObject.transform, enemy.deathEffect.transform.parent);
+        Assert.Equal(new Vector3(0f, 0f, 10f), enemy.deathEffect.transform.position);
+        Assert.NotNull(enemy.deathEffect.GetComponent<DestroyOnParticlesDone>());
+        Assert.Equal(new Vector3(1f, 0f, 1f), Cameras.currentCameraScript.shakeOffset);
+        Assert.Equal(new Vector3(0f, 0f, 10f), PickUps.parentObject.transform.GetChild(0).position);
+        Engine.Step();
+        Assert.Equal(Soldiers.Types.Fighter, Assert.Single(Soldiers.allSoldiers).type);
+    }
+
+    [Fact]
+    public void TanksDriveAndFireTurretsFireAndEnemiesLeftBehindOrSunkAreRemoved()
+    {
+        if (Isolated.Run(this)) return;
+
+        PlayerScript player = Arena();
+        Players.AllowInput(false);
+        EnemyScript tank = Spawn("Enemies/EnemyTank_Prefab", new Vector3(10f, 0f, 5f)).GetComponent<EnemyScript>();
+        EnemyScript turret = Spawn("Enemies/EnemyTurret_Prefab", new Vector3(-10f, 0f, 5f)).GetComponent<EnemyScript>();
+        GameObject behind = Spawn("Enemies/EnemyTurret_Prefab", new Vector3(0f, 0f, -16f));
+        Engine.Step();
+        // 16 behind the player: removed without a pickup or a soldier.
+        Assert.True(behind == null);
+        Assert.Equal(0, PickUps.parentObject.transform.childCount);
+        Assert.Null(GameObject.Find("SoldierFighter_Prefab"));
+        Assert.Equal(new[] { tank, turret }, Enemies.allEnemies);
+        Assert.Same(tank, Enemies.GetClosest(new Vector3(8f, 0f, 0f)));
+        Assert.Same(turret, Enemies.GetClosest(new Vector3(-8f, 0f, 0f)));
+
+        // Both fire one rateOfFire (1.5 s) after they start; the tank drives 5 units a second.
+        Wait(1.3f);
+        Assert.Empty(Projectiles.allProjectiles);
+        Wait(0.4f);
+        Assert.Equal(2, Projectiles.allProjectiles.Count);
+        Near(5f + 5f * 103f / 60f, tank.transform.position.z);
+
+        Box("Water", 4, new Vector3(30f, -0.5f, 5f), new Vector3(10f, 1f, 10f));
+        EnemyScript sunk = Spawn("Enemies/EnemyTank_Prefab", new Vector3(30f, -0.5f, 5f)).GetComponent<EnemyScript>();
+        Engine.Step();
+        Assert.DoesNotContain(sunk, Enemies.allEnemies);
+        Assert.Equal(1, Effect("WaterSplashSmall_PS"));
+        Assert.Equal(0, player.score);
+    }
+
+    [Fact]
+    public void HelicopterAscendsIdlesDescendsAndAttacksWithItsVolley()
+    {
+        if (Isolated.Run(this)) return;
+
+        Arena();
+        Players.AllowInput(false);
+        EnemyHelicopterScript helicopter = Spawn("Enemies/EnemyHelicopter_Prefab", new Vector3(10f, 0f, 5f)).GetComponent<EnemyHelicopterScript>();
+        helicopter.activeRangeZ = 100f;
+        List<EnemyHelicopterScript.States> states = new List<EnemyHelicopterScript.States>();
+        List<float> heights = new List<float>();
+        HashSet<ProjectileScript> fired = new HashSet<ProjectileScript>();
+        for (int i = 0; i < 900 && states.Count < 5; i++)
+        {
+            Engine.Step();
+            if (states.Count == 0 || states.Last() != helicopter.state)
+            {
+                states.Add(helicopter.state);
+                heights.Add(helicopter.transform.position.y);
+            }
+            fired.UnionWith(Projectiles.allProjectiles);
+        }
+
+        Assert.Equal(new[] { EnemyHelicopterScript.States.Ascend, EnemyHelicopterScript.States.Idle,
+            EnemyHelicopterScript.States.Descend, EnemyHelicopterScript.States.Attack, EnemyHelicopterScript.States.Ascend }, states);
+        Assert.Equal(helicopter.maxHeight, heights[1]);
+        Assert.Equal(helicopter.minHeight, heights[3]);
+        Assert.Equal(3, fired.Count);
+    }
+
+    [Fact]
+    public void FighterTurnsFiresAndMovesInRangeIdlesOutOfRangeAndIsRunOver()
+    {
+        if (Isolated.Run(this)) return;
+
+        PlayerScript player = Arena();
+        Players.AllowInput(false);
+        player.lives = 10;
+        FighterScript fighter = Spawn("Soldiers/SoldierFighter_Prefab", new Vector3(5f, 0f, 10f)).GetComponent<FighterScript>();
+        Wait(0.05f);
+        Assert.Equal(SoldierScript.States.Move, fighter.state);
+        Vector3 toPlayer = (player.transform.position - fighter.transform.position).SetY(0f).normalized;
+        Assert.True(Vector3.Dot(fighter.transform.forward, toPlayer) > 0.99f);
+        float z = fighter.transform.position.z;
+        Wait(1.2f);
+        Near(z + 3.6f, fighter.transform.position.z);
+        Assert.True(player.lives < 10);
+
+        fighter.transform.position = new Vector3(5f, 0f, 40f);
+        Wait(0.05f);
+        Assert.Equal(SoldierScript.States.Idle, fighter.state);
+        z = fighter.transform.position.z;
+        Wait(0.2f);
+        Assert.Equal(z, fighter.transform.position.z);
+
+        Players.AllowInput(true);
+        Engine.Step();
+        Players.AllowInput(false);
+        fighter.gameObject.SendMessage("OnCollisionEnter", Hit(player, Vector3.forward));
+        Assert.Equal(SoldierScript.States.Dead, fighter.state);
+        Assert.Equal(10, player.score);
+        Assert.Equal(1, Count("HitNRun"));
+        Assert.True(fighter.GetComponent<Rigidbody>().velocity.y > 0f);
+        Wait(3.1f);
+        Assert.True(fighter == null);
+        Assert.Empty(Soldiers.allSoldiers);
+    }
+
+    [Fact]
+    public void ARunOverFighterHoldsItsFire()
+    {
+        if (Isolated.Run(this)) return;
+
+        PlayerScript player = Arena();
+        player.lives = 10;
+        FighterScript fighter = Spawn("Soldiers/SoldierFighter_Prefab", new Vector3(5f, 0f, 10f)).GetComponent<FighterScript>();
+        Engine.Step();
+        fighter.gameObject.SendMessage("OnCollisionEnter", Hit(player, Vector3.forward));
+        Wait(1f);
+        Assert.Empty(Projectiles.allProjectiles);
+    }
+
+    [Fact]
+    public void BomberWalksChargesAndExplodesOrFloatsOnWater()
+    {
+        if (Isolated.Run(this)) return;
+
+        Arena();
+        Players.AllowInput(false);
+        BomberScript bomber = Spawn("Soldiers/SoldierBomber_Prefab", new Vector3(0f, 0f, 10f)).GetComponent<BomberScript>();
+        bomber.transform.rotation = Quaternion.LookRotation(Vector3.right);
+        bomber.pickUp = Resources.Load<GameObject>("PickUps/PickUpHealth_Prefab");
+        Box("Water", 4, new Vector3(20f, -0.5f, 10f), new Vector3(10f, 1f, 10f));
+        BomberScript floater = Spawn("Soldiers/SoldierBomber_Prefab", new Vector3(20f, -0.1f, 10f)).GetComponent<BomberScript>();
+
+        Wait(1.4f);
+        Assert.Equal(BomberScript.SubStates.Walking, bomber.subState);
+        Near(3f * 1.4f, bomber.transform.position.x);
+        Wait(0.3f);
+        Assert.Equal(BomberScript.SubStates.Attacking, bomber.subState);
+        Wait(1.1f);
+        Assert.True(bomber == null);
+        Assert.Equal(1, Effect("Explosion_PS(Clone)"));
+        Assert.Equal(1, PickUps.parentObject.transform.childCount);
+
+        Assert.Equal(BomberScript.SubStates.Floating, floater.subState);
+        Near(-0.5f, floater.transform.position.y);
+        floater.Damage(null, 3);
+        Assert.Empty(Soldiers.allSoldiers);
+        Engine.Step();
+        Assert.True(floater == null);
+    }
+
+    [Fact]
+    public void CiviliansPanicBounceFloatAreRunOverDamagedAndRemoved()
+    {
+        if (Isolated.Run(this)) return;
+
+        PlayerScript player = Arena();
+        CivilianScript runner = Spawn("Civilians/Civilian_Prefab", new Vector3(5f, 0f, 10f)).GetComponent<CivilianScript>();
+        runner.transform.rotation = Quaternion.LookRotation(Vector3.right);
+        Box("Water", 4, new Vector3(20f, -0.5f, 10f), new Vector3(10f, 1f, 10f));
+        CivilianScript swimmer = Spawn("Civilians/Civilian_Prefab", new Vector3(20f, -0.1f, 10f)).GetComponent<CivilianScript>();
+        GameObject left = Spawn("Civilians/Civilian_Prefab", new Vector3(-5f, 0f, -16f));
+        Engine.Step();
+        Assert.Equal(CivilianScript.States.Panic, runner.state);
+        Assert.True(left == null);
+        Assert.Equal(0, Effect("BloodBurst_PS"));
+
+        Wait(0.5f);
+        Assert.True(runner.transform.position.x > 5f);
+        Near(10f, runner.transform.position.z);
+        runner.gameObject.SendMessage("OnCollisionEnter", Hit(Box("Wall", 0, Vector3.zero, Vector3.one).transform, Vector3.left));
+        float x = runner.transform.position.x;
+        Wait(0.2f);
+        Assert.True(runner.transform.position.x < x);
+        Assert.Equal(CivilianScript.States.Floating, swimmer.state);
+        Near(-0.5f, swimmer.transform.position.y);
+
+        runner.gameObject.SendMessage("OnCollisionEnter", Hit(player, Vector3.right));
+        Assert.Equal(CivilianScript.States.Dead, runner.state);
+        Assert.Equal(1, Count("RoadRage"));
+        Assert.True(runner.GetComponent<Rigidbody>().velocity.y > 0f);
+        Assert.Equal(1, Effect("BloodRunOver_PS"));
+
+        swimmer.Damage(player, 3);
+        Assert.Equal(new[] { runner }, Civilians.allCivilians);
+        Assert.Equal(1, Effect("BloodBurst_PS"));
+        Civilians.Reset();
+        Assert.Empty(Civilians.allCivilians);
+        Engine.Step();
+        Assert.True(runner == null && swimmer == null);
+    }
+
+    [Fact]
+    public void AnAnimalRunOverIsFlungBumpsWhileFastAndBurstsWhenSlow()
+    {
+        if (Isolated.Run(this)) return;
+
+        PlayerScript player = Arena();
+        GameObject camel = Spawn("Destructibles/Camel_Prefab", new Vector3(3f, 0f, 5f));
+        Engine.Step();
+        Rigidbody body = camel.GetComponent<Rigidbody>();
+
+        camel.SendMessage("OnCollisionEnter", Hit(player, Vector3.right));
+        Assert.True(body.velocity.y > 0f && body.velocity.x > 0f);
+        Assert.Equal(1, Effect("BloodRunOver_PS"));
+
+        Collision landing = Hit(Box("Ground", 0, new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f)).transform, Vector3.up);
+        camel.SendMessage("OnCollisionEnter", landing);
+        Assert.Equal(1, Effect("BloodBump_PS"));
+        Assert.Single(Destructibles.allDestructibles);
+        body.velocity = Vector3.zero;
+        camel.SendMessage("OnCollisionEnter", landing);
+        Assert.Empty(Destructibles.allDestructibles);
+        Assert.Equal(1, Effect("BloodBurst_PS"));
+        Assert.Equal(1, Effect("Destruction_PS"));
+        Engine.Step();
+        Assert.True(camel == null);
+    }
+
+    [Fact]
+    public void ProjectilesFlyHitExpireDetachTheirTrailAndReset()
+    {
+        if (Isolated.Run(this)) return;
+
+        TestGame.Start();
+        Box("Wall", 0, new Vector3(0f, 0.5f, 3f), Vector3.one);
+        GameObject hitter = Spawn("Projectiles/EnemyBullet_Prefab", new Vector3(0f, 0.5f, 0f));
+        GameObject traced = new GameObject("Traced");
+        traced.SetActive(false);
+        traced.transform.position = new Vector3(10f, 0.5f, 0f);
+        ProjectileScript tracer = traced.AddComponent<ProjectileScript>();
+        tracer.trail = Resources.Load<GameObject>("Effects/Misc/MuzzleFlash_PS");
+        tracer.explosion = Resources.Load<GameObject>("Effects/Misc/Explosion_PS");
+        traced.SetActive(true);
+        GameObject trail = tracer.trail;
+        ParticleSystem trailSystem = trail.GetComponent<ParticleSystem>();
+        Assert.Same(traced.transform, trail.transform.parent);
+        Assert.False(trailSystem.emission.enabled);
+
+        Engine.Step();
+        Near(10f / 60f, traced.transform.position.z);
+        Near(20f / 60f, hitter.transform.position.z);
+        Assert.True(trailSystem.emission.enabled);
+        Wait(0.2f);
+        Assert.True(hitter == null);
+        Assert.Equal(1, Effect("BulletImpact_PS(Clone)"));
+        Assert.Equal(1, Effect("Explosion_PS(Clone)"));
+
+        for (int i = 0; i < 200 && traced != null; i++) Engine.Step();
+        Assert.InRange(Effects.parentObject.GetComponentsInChildren<Transform>().Last(t => t.name == "Explosion_PS(Clone)").position.z, 19.8f, 20.4f);
+        Assert.Null(trail.transform.parent);
+        Assert.False(trailSystem.emission.enabled);
+        Engine.Step();
+        Assert.True(trail == null);
+        Assert.Empty(Projectiles.allProjectiles);
+
+        GameObject last = Spawn("Projectiles/EnemyBullet_Prefab", Vector3.zero);
+        Projectiles.Reset();
+        Assert.Empty(Projectiles.allProjectiles);
+        Engine.Step();
+        Assert.True(last == null);
+    }
+
+    [Fact]
+    public void EffectsGoWhenDoneTheDestructionEmitsAtTheBottomAndResetKeepsTheParent()
+    {
+        if (Isolated.Run(this)) return;
+
+        TestGame.Start();
+        GameObject done = Effects.Create("Effects/Misc/BloodBurst_PS", Vector3.zero);
+        GameObject kept = Effects.Create("Effects/Misc/BloodBurst_PS", Vector3.zero, false);
+        GameObject crate = Spawn("Effects/Misc/Gib_Prefab", new Vector3(0f, 1f, 0f));
+        crate.transform.localScale = Vector3.one * 2f;
+
+        GameObject destruction = Effects.AddDestruction(crate);
+        Near(0f, destruction.transform.position.y);
+        ParticleSystem[] systems = destruction.GetComponentsInChildren<ParticleSystem>();
+        Assert.Equal(3, systems.Length);
+        // A 2x2x2 box: its diagonal of 3.46 rounds to 3, so 6 particles each.
+        Assert.All(systems, s => Assert.Equal(6, s.particleCount));
+        Assert.Same(Effects.parentObject.transform, destruction.transform.parent);
+
+        Wait(2f);
+        Assert.True(done == null && destruction == null);
+        Assert.True(kept != null);
+        Effects.Reset();
+        Engine.Step();
+        Assert.True(kept == null);
+        Assert.True(Effects.parentObject != null);
+    }
+
+    [Fact]
+    public void ParticleHelpersHandOverHoldEmissionAndIgnoreTheTimeScale()
+    {
+        if (Isolated.Run(this)) return;
+
+        TestGame.Start();
+        GameObject holder = new GameObject("Holder");
+        GameObject flash = Loader.LoadGameObject("Effects/Misc/MuzzleFlash_PS");
+        flash.transform.parent = holder.transform;
+        holder.AddComponent<DestroyEffect>().time = 0.5f;
+        GameObject held = new GameObject("Held");
+        ParticleSystem heldSystem = held.AddComponent<ParticleSystem>();
+        ParticleSystem.EmissionModule emission = heldSystem.emission;
+        emission.enabled = false;
+        held.AddComponent<ParticlesHoldEmission>();
+
+        Engine.Step();
+        Assert.False(heldSystem.emission.enabled);
+        Engine.Step();
+        Assert.True(heldSystem.emission.enabled);
+        Assert.True(held.GetComponent<ParticlesHoldEmission>() == null);
+
+        Wait(0.4f);
+        Assert.Same(holder.transform, flash.transform.parent);
+        Wait(0.1f);
+        Assert.True(holder == null);
+        Assert.Same(Effects.parentObject.transform, flash.transform.parent);
+        Assert.False(flash.GetComponent<ParticleSystem>().emission.enabled);
+        Assert.NotNull(flash.GetComponent<DestroyOnParticlesDone>());
+
+        Time.timeScale = 0f;
+        ParticleSystem still = new GameObject("Still").AddComponent<ParticleSystem>();
+        GameObject free = new GameObject("Free");
+        ParticleSystem freeSystem = free.AddComponent<ParticleSystem>();
+        free.AddComponent<ParticlesIgnoreTimeScale>();
+        Wait(0.5f);
+        Assert.Equal(0, still.particleCount);
+        Assert.True(freeSystem.particleCount > 0);
+    }
+
+    [Fact]
+    public void BlastEasesOutFloaterSettlesAndRotatorsTurnPerAxisUntilTimeStops()
+    {
+        if (Isolated.Run(this)) return;
+
+        TestGame.Start();
+        GameObject blast = new GameObject("Blast");
+        blast.transform.rotation = Quaternion.LookRotation(Vector3.right);
+        blast.AddComponent<BlastScript>();
+        GameObject buoy = new GameObject("Buoy");
+        buoy.transform.position = Vector3.up;
+        Floater floater = buoy.AddComponent<Floater>();
+        Rotator rollX = new GameObject("RollX").AddComponent<Rotator>();
+        Rotator rollZ = new GameObject("RollZ").AddComponent<Rotator>();
+        rollZ.axis = Rotator.Axis.Z;
+
+        Wait(0.1f);
+        Near(10f * Mathf.Sin(Mathf.PI * 0.25f), blast.transform.position.x);
+        floater.SetPercentage(0.5f);
+        Engine.Step();
+        Assert.True(buoy.transform.position.y > 1.5f);
+        Wait(0.2f);
+        Near(10f, blast.transform.position.x);
+        Near(0f, blast.transform.position.z);
+
+        Wait(41f / 60f);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(50f, 0f, 0f), rollX.transform.rotation) < 0.5f);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 0f, 50f), rollZ.transform.rotation) < 0.5f);
+        Time.timeScale = 0f;
+        Wait(0.5f);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(50f, 0f, 0f), rollX.transform.rotation) < 0.5f);
+
+        Time.timeScale = 1f;
+        Wait(1f);
+        Assert.Equal(0f, floater.yDiff);
+        Near(1f, buoy.transform.position.y);
+    }
+
+    [Fact]
+    public void GridifySnapsOverDefaultGroundAndTheTankBodyTurnsWithoutItsTurret()
+    {
+        if (Isolated.Run(this)) return;
+
+        TestGame.Start();
+        Box("Ground", 0, new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f)).AddComponent<MeshRenderer>();
+        Box("Water", 4, new Vector3(60f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+        GameObject snapped = new GameObject("Snapped");
+        snapped.transform.position = new Vector3(5.3f, 2f, 9.1f);
+        snapped.AddComponent<Gridify>();
+        GameObject wet = new GameObject("Wet");
+        wet.transform.position = new Vector3(55.3f, 2f, 9.1f);
+        wet.AddComponent<Gridify>();
+
+        GameObject tank = new GameObject("Tank");
+        GameObject body = new GameObject("Body");
+        body.transform.parent = tank.transform;
+        GameObject turret = new GameObject("Turret");
+        turret.transform.parent = body.transform;
+        RotateTankBody rotate = tank.AddComponent<RotateTankBody>();
+        rotate.body = body;
+        rotate.excludeChild = turret;
+
+        Engine.Step();
+        Assert.Equal(new Vector3(6f, 2f, 10f), snapped.transform.position);
+        Assert.Equal(new Vector3(55.3f, 2f, 9.1f), wet.transform.position);
+
+        tank.transform.position = new Vector3(0.05f, 0f, 0f);
+        Engine.Step();
+        Assert.True(Vector3.Dot(body.transform.forward, Vector3.forward) > 0.999f);
+        for (int i = 1; i <= 10; i++)
+        {
+            tank.transform.position = new Vector3(i, 0f, 0f);
+            Engine.Step();
+        }
+        Assert.True(Vector3.Dot(body.transform.forward, Vector3.right) > 0.99f);
+        Assert.True(Quaternion.Angle(Quaternion.identity, turret.transform.rotation) < 0.1f);
+    }
+}
