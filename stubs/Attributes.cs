@@ -30,46 +30,6 @@ namespace UnityEngine
 		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public class TooltipAttribute : PropertyAttribute
-	{
-		public readonly string tooltip;
-
-		public TooltipAttribute(string aTooltip)
-		{
-			tooltip = aTooltip;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class SpaceAttribute : PropertyAttribute
-	{
-		public readonly float height;
-
-		public SpaceAttribute()
-		{
-			height = 8f;
-		}
-
-		public SpaceAttribute(float aHeight)
-		{
-			height = aHeight;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public class RangeAttribute : PropertyAttribute
-	{
-		public readonly float min;
-		public readonly float max;
-
-		public RangeAttribute(float aMin, float aMax)
-		{
-			min = aMin;
-			max = aMax;
-		}
-	}
-
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute
 	{

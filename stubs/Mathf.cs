@@ -69,7 +69,6 @@ namespace UnityEngine
 	{
 		static System.Random s_Random = new System.Random();
 
-		public static void InitState(int seed) { s_Random = new System.Random(seed); }
 		public static float value { get { return (float)s_Random.NextDouble(); } }
 		public static int Range(int min, int max)
 		{
