@@ -132,6 +132,7 @@ public static class Mission
             newMissionData.type = Types.Random;
         }
         newMissionData.ambientData = Ambient.Load();
+        newMissionData.ambient = newMissionData.ambientData.name;
         newMissionData.number = aNumber;
         return newMissionData;
     }

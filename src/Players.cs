@@ -22,7 +22,8 @@ public static class Players
 
 	/// <summary>
 	/// Loads Resources "Players/aPrefabName" and carries the score and lives over from the user's
-	/// progress; after a game over (resetLives) the player keeps its own starting lives.
+	/// progress; after a game over (resetLives) the player keeps its own starting lives, which the
+	/// progress then carries to the players built later.
 	/// </summary>
 	public static PlayerScript Create(string aPrefabName)
 	{
@@ -36,6 +37,7 @@ public static class Players
 		if(User.progress.resetLives)
 		{
 			User.progress.resetLives = false;
+			User.progress.lives = playerScript.lives;
 		}
 		else
 		{

@@ -147,13 +147,17 @@ public class CampaignTests
         CampaignData data = Campaign.campaignData;
         data.randomSetting = false;
         data.defaultSetting = Mission.Settings.Water;
+        data.randomAmbient = false;
+        data.defaultAmbient = "DuskAmbient";
 
         MissionData mission = Mission.Generate(Level.Worlds.Desert, 4);
         Assert.Equal(Mission.Types.Random, mission.type);
         Assert.Equal(4, mission.number);
         Assert.InRange(mission.blocks.Count, 4, 6);
         Assert.All(mission.blocks, b => Assert.Equal("DesertWater1", b.fileName));
-        Assert.NotNull(mission.ambientData);
+        Level.Initialize();
+        Mission.Build(mission);
+        Assert.Equal("DuskAmbient", Ambient.currentAmbientData.name);
 
         // One block of each setting ships, so without duplicates a mission gets fewer blocks.
         data.allowDuplicateBlocks = false;

@@ -40,6 +40,8 @@ public class MissionTests
         aCall();
         Assert.NotSame(before, Players.currentPlayer);
         Assert.True(Mission.missionBuilt);
+        // On a fresh profile every rebuilt player starts with the prefab's lives.
+        Assert.Equal(3, Players.currentPlayer.lives);
     }
 
     [Fact]
@@ -142,6 +144,8 @@ public class MissionTests
 
         Mission.missionScript.Complete();
         Assert.Equal(Mission.States.Complete, Mission.currentMissionData.state);
+        Players.currentPlayer.Damage(null, 3);
+        Assert.Equal(Mission.States.Failed, Mission.currentMissionData.state);
     }
 
     [Fact]
