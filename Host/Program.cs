@@ -41,6 +41,7 @@ public static class Scene
         gameObject.SetActive(false);
         GameScript gameScript = gameObject.AddComponent<GameScript>();
         gameScript.state.currentScene = aScene;
+        gameScript.platform.autoDetect = true;
 
         interfaceObject.SetActive(true);
         gameObject.SetActive(true);

@@ -42,7 +42,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "OperationDesertRoad");
+				string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "PersistentData");
 				Directory.CreateDirectory(path);
 				return path;
 			}

@@ -37,19 +37,24 @@ public class CampaignTests
         TestGame.Start();
         byte[] shipped = File.ReadAllBytes(listFile);
         Campaign.CampaignDataList before = Campaign.dataList;
+        // The name is cut at its first dot.
+        string added = "Assets/Project Assets/Resources/Data/Levels/CustomLevels/Rescanned.v2.bytes";
+        File.WriteAllBytes(added, new byte[0]);
         try
         {
             Campaign.UpdateCampaignDataList();
             Campaign.CampaignDataList written = JsonUtility.FromJson<Campaign.CampaignDataList>(File.ReadAllText(listFile));
             foreach (var field in typeof(Campaign.CampaignDataList).GetFields())
             {
-                List<string> expected = (List<string>)field.GetValue(before);
+                List<string> expected = new List<string>((List<string>)field.GetValue(before));
+                if (field.Name == "customLevels") expected.Add("Rescanned");
                 Assert.Equal(expected.OrderBy(n => n), ((List<string>)field.GetValue(written)).OrderBy(n => n));
                 Assert.Equal(expected.OrderBy(n => n), ((List<string>)field.GetValue(Campaign.dataList)).OrderBy(n => n));
             }
         }
         finally
         {
+            File.Delete(added);
             File.WriteAllBytes(listFile, shipped);
         }
     }

@@ -27,6 +27,25 @@ public class CoreTests
         return gameScript;
     }
 
+    /// <summary>
+    /// What the game logs while aCall runs.
+    /// </summary>
+    static string Logged(Action aCall)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            aCall();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
     static List<string> Gained()
     {
         return Analytics.events.Where(e => e.Key == "AchievementGained").Select(e => (string)e.Value["achievement"]).ToList();
@@ -191,9 +210,31 @@ public class CoreTests
         if (Isolated.Run(this)) return;
         StartBranded("Norronor", true);
 
-        ThirdPartyApi.apiObject.SendMessage("ApiCallback", "{\"lastMethodCalled\": \"[NorronorApi]services.giveAward\", \"noticeID\": \"award_given\", \"payload\": {\"awardID\": 3}}");
-        ThirdPartyApi.apiObject.SendMessage("ApiCallback", "{\"lastMethodCalled\": \"services.unknown\", \"payload\": [1]}");
-        ThirdPartyApi.apiObject.SendMessage("ApiCallback", "{}");
+        string[][] routes = {
+            new[] { "services.isLoggedIn", "", "OnUserDetailsReceived" },
+            new[] { "player.getUserDetails", "auth_user_details", "OnUserDetailsReceived" },
+            new[] { "player.getUserDetails", "auth_login", "OnLogInCompleted" },
+            new[] { "player.getUserDetails", "auth_signup", "OnSignUpCompleted" },
+            new[] { "player.getUserDetails", "auth_cancelled", "OnLogInCancelled" },
+            new[] { "services.saveHighscore", "highscores_close", "OnHighscoresClosed" },
+            new[] { "services.showHighscores", "highscores_close_parent", "OnHighscoresClosed" },
+            new[] { "services.giveAward", "award_given", "OnAwardGiven" },
+            new[] { "services.giveAward", "award_failed", "OnAwardFailed" },
+            new[] { "services.giveAward", "award_service_error", "OnAwardError" } };
+        foreach (string[] route in routes)
+        {
+            string callback = "{\"lastMethodCalled\": \"[NorronorApi]" + route[0] + "\", \"noticeID\": \"" + route[1] + "\", \"payload\": {\"awardID\": 3}}";
+            Assert.Contains("[NorronorApi] " + route[2] + "()", Logged(() => ThirdPartyApi.apiObject.SendMessage("ApiCallback", callback)));
+        }
+
+        // A payload that is not an object skips the handler; an unknown method takes the default.
+        string skipped = Logged(() => ThirdPartyApi.apiObject.SendMessage("ApiCallback", "{\"lastMethodCalled\": \"[NorronorApi]services.giveAward\", \"noticeID\": \"award_given\", \"payload\": [1]}"));
+        Assert.Contains("The payload was 'null'.", skipped);
+        Assert.DoesNotContain("OnAwardGiven", skipped);
+        foreach (string callback in new[] { "{\"lastMethodCalled\": \"services.unknown\"}", "{}" })
+        {
+            Assert.Contains("[NorronorApi] ApiCallback(). Undefined webGL_noticeID.", Logged(() => ThirdPartyApi.apiObject.SendMessage("ApiCallback", callback)));
+        }
         Assert.Empty(Engine.exceptions);
 
         Assert.Throws<InvalidCastException>(() => ThirdPartyApi.api.ApiCallback("{\"lastMethodCalled\": 5}"));

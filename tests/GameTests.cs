@@ -9,16 +9,12 @@ public class GameTests
     {
         if (Isolated.Run(this)) return;
 
-        GameObject game = new GameObject("_Game");
-        game.SetActive(false);
-        GameScript gameScript = game.AddComponent<GameScript>();
-        gameScript.platform.autoDetect = true;
-        gameScript.platform.currentPlatform = GamePlatformData.SupportedPlatforms.Unknown;
+        GameScript gameScript = Scene.Load(GameStateData.Scenes.Level);
         gameScript.branding.sitelockData.redirect = true;
         gameScript.branding.sitelockData.redirectURL = "http://play.example/\"a\\b";
-        game.SetActive(true);
         Engine.Step();
 
+        Assert.True(Game.platform.autoDetect);
         Assert.Equal(GamePlatformData.SupportedPlatforms.Standalone, Game.platform.currentPlatform);
         Assert.False(Game.platform.isMobile);
         Assert.True(ThirdPartyApi.api is ZennodorApi);
