@@ -88,12 +88,17 @@ public class CampaignTests
                 Names("NameBases").Contains(words[1]) && Names("NameSuffixes").Contains(words[2])), level.name);
         }
 
-        // No bonus levels ship, so the chance for one falls through to the custom level.
+        // A bonus level comes before a custom one.
         Campaign.campaignData.chanceForBonusLevel = 1f;
         Campaign.campaignData.chanceForCustomLevel = 1f;
+        LevelData bonus = Level.Generate();
+        Assert.Equal("Oasis Run", bonus.name);
+        Assert.Equal(7, bonus.number);
+        Assert.All(bonus.missions, m => Assert.Equal(Mission.Types.Bonus, m.type));
+        Campaign.campaignData.chanceForBonusLevel = 0f;
         LevelData custom = Level.Generate();
         Assert.Equal("Desert Dawn", custom.name);
-        Assert.Equal(7, custom.number);
+        Assert.Equal(8, custom.number);
 
         Assert.Throws<NullReferenceException>(() => Level.Load("NoSuchLevel", false));
     }
@@ -127,20 +132,19 @@ public class CampaignTests
     }
 
     [Fact]
-    public void AddMissionsNumbersFromOneAndCapsBonusMissionsPerCall()
+    public void AddMissionsNumbersFromOneAndCapsBonusAndCustomMissionsPerCall()
     {
         if (Isolated.Run(this)) return;
         TestGame.Start();
         Campaign.campaignData.chanceForBonusMission = 1f;
-        Campaign.campaignData.maxAmountOfBonusMissions = 1;
+        Campaign.campaignData.chanceForCustomMission = 1f;
 
         for (int call = 0; call < 2; call++)
         {
-            List<MissionData> missions = Mission.AddMissions(Level.Worlds.Desert, 3);
-            Assert.Equal(new[] { 1, 2, 3 }, missions.Select(m => m.number));
-            Assert.Equal(new[] { Mission.Types.Bonus, Mission.Types.Random, Mission.Types.Random }, missions.Select(m => m.type));
-            Assert.Equal("Bonus Convoy", missions[0].name);
-            Assert.Equal("Mission 2", missions[1].name);
+            List<MissionData> missions = Mission.AddMissions(Level.Worlds.Desert, 4);
+            Assert.Equal(new[] { 1, 2, 3, 4 }, missions.Select(m => m.number));
+            Assert.Equal(new[] { Mission.Types.Bonus, Mission.Types.Custom, Mission.Types.Random, Mission.Types.Random }, missions.Select(m => m.type));
+            Assert.Equal(new[] { "Bonus Convoy", "City Ambush", "Mission 3" }, missions.Take(3).Select(m => m.name));
         }
     }
 

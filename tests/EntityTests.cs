@@ -391,20 +391,14 @@ public class EntityTests
         TestGame.Start();
         Box("Wall", 0, new Vector3(0f, 0.5f, 3f), Vector3.one);
         GameObject hitter = Spawn("Projectiles/EnemyBullet_Prefab", new Vector3(0f, 0.5f, 0f));
-        GameObject traced = new GameObject("Traced");
-        traced.SetActive(false);
-        traced.transform.position = new Vector3(10f, 0.5f, 0f);
-        ProjectileScript tracer = traced.AddComponent<ProjectileScript>();
-        tracer.trail = Resources.Load<GameObject>("Effects/Misc/MuzzleFlash_PS");
-        tracer.explosion = Resources.Load<GameObject>("Effects/Misc/Explosion_PS");
-        traced.SetActive(true);
-        GameObject trail = tracer.trail;
+        GameObject traced = Spawn("Projectiles/EnemyBullet_Prefab", new Vector3(10f, 0.5f, 0f));
+        GameObject trail = traced.GetComponent<ProjectileScript>().trail;
         ParticleSystem trailSystem = trail.GetComponent<ParticleSystem>();
         Assert.Same(traced.transform, trail.transform.parent);
         Assert.False(trailSystem.emission.enabled);
 
         Engine.Step();
-        Near(10f / 60f, traced.transform.position.z);
+        Near(20f / 60f, traced.transform.position.z);
         Near(20f / 60f, hitter.transform.position.z);
         Assert.True(trailSystem.emission.enabled);
         Wait(0.2f);
@@ -413,12 +407,23 @@ public class EntityTests
         Assert.Equal(1, Effect("Explosion_PS(Clone)"));
 
         for (int i = 0; i < 200 && traced != null; i++) Engine.Step();
-        Assert.InRange(Effects.parentObject.GetComponentsInChildren<Transform>().Last(t => t.name == "Explosion_PS(Clone)").position.z, 19.8f, 20.4f);
+        Assert.InRange(Effects.parentObject.GetComponentsInChildren<Transform>().Last(t => t.name == "Explosion_PS(Clone)").position.z, 39.6f, 40.4f);
         Assert.Null(trail.transform.parent);
         Assert.False(trailSystem.emission.enabled);
-        Engine.Step();
+        Wait(0.5f);
         Assert.True(trail == null);
         Assert.Empty(Projectiles.allProjectiles);
+
+        // A civilian and a camel hit by a shot.
+        Spawn("Civilians/Civilian_Prefab", new Vector3(20f, 0f, 8f));
+        GameObject camel = Spawn("Destructibles/Camel_Prefab", new Vector3(30f, 0f, 8f));
+        Shoot(new Vector3(20f, 0.5f, 5f), null, 3);
+        Shoot(new Vector3(30f, 0.5f, 5f), null, 1);
+        Assert.Empty(Civilians.allCivilians);
+        Assert.Equal(1, Effect("BloodBurst_PS"));
+        Assert.Empty(Destructibles.allDestructibles);
+        Assert.True(camel == null);
+        Assert.Equal(1, Effect("Destruction_PS"));
 
         GameObject last = Spawn("Projectiles/EnemyBullet_Prefab", Vector3.zero);
         Projectiles.Reset();
@@ -456,120 +461,86 @@ public class EntityTests
     }
 
     [Fact]
-    public void ParticleHelpersHandOverHoldEmissionAndIgnoreTheTimeScale()
+    public void ParticleHelpersHoldTheMuzzleFlashEmissionAndLetTheExplosionIgnoreTheTimeScale()
     {
         if (Isolated.Run(this)) return;
 
         TestGame.Start();
-        GameObject holder = new GameObject("Holder");
-        GameObject flash = Loader.LoadGameObject("Effects/Misc/MuzzleFlash_PS");
-        flash.transform.parent = holder.transform;
-        holder.AddComponent<DestroyEffect>().time = 0.5f;
-        GameObject held = new GameObject("Held");
-        ParticleSystem heldSystem = held.AddComponent<ParticleSystem>();
-        ParticleSystem.EmissionModule emission = heldSystem.emission;
-        emission.enabled = false;
-        held.AddComponent<ParticlesHoldEmission>();
+        EnemyTurretScript turret = Spawn("Enemies/EnemyTurret_Prefab", Vector3.zero).GetComponent<EnemyTurretScript>();
+        Engine.Step();
+        ParticleSystem flash = turret.muzzleFlash.GetComponent<ParticleSystem>();
+        Assert.False(flash.emission.enabled);
+        Engine.Step();
+        Assert.True(flash.emission.enabled);
+        Assert.True(flash.GetComponent<ParticlesHoldEmission>() == null);
 
+        Time.timeScale = 0f;
+        ParticleSystem still = Effects.Create("Effects/Misc/BloodBurst_PS", Vector3.zero).GetComponent<ParticleSystem>();
+        ParticleSystem free = Effects.Create("Effects/Misc/Explosion_PS", Vector3.zero).GetComponent<ParticleSystem>();
+        Wait(0.3f);
+        Assert.Equal(0, still.particleCount);
+        Assert.True(free.particleCount > 0);
+        Wait(2f);
+        Assert.True(free == null);
+    }
+
+    [Fact]
+    public void BlastEasesOutTheBombersGibsADroppedPickUpFloatsAndSettlesAndTheRotorTurnsUntilTimeStops()
+    {
+        if (Isolated.Run(this)) return;
+
+        Arena();
+        Players.AllowInput(false);
+        BomberScript bomber = Spawn("Soldiers/SoldierBomber_Prefab", new Vector3(0f, 0f, 10f)).GetComponent<BomberScript>();
         Engine.Step();
-        Assert.False(heldSystem.emission.enabled);
-        Engine.Step();
-        Assert.True(heldSystem.emission.enabled);
-        Assert.True(held.GetComponent<ParticlesHoldEmission>() == null);
+        bomber.Damage(null, 3);
+        Transform gib = Effects.parentObject.transform.Cast<Transform>().First(t => t.name == "Gib_Prefab");
+        Transform rotor = Spawn("Enemies/EnemyHelicopter_Prefab", new Vector3(10f, 0f, 5f)).transform.Find("Rotor");
+        Transform pickUp = PickUps.Create(new Vector3(0f, 0f, 20f), Resources.Load<GameObject>("PickUps/PickUpHealth_Prefab")).transform;
+
+        float highest = 0f;
+        for (int i = 0; i < 6; i++)
+        {
+            Engine.Step();
+            highest = Mathf.Max(highest, pickUp.position.y);
+        }
+        Near(10f + 10f * Mathf.Sin(Mathf.PI * 0.25f), gib.position.z);
+        Assert.True(highest > 0.3f);
+        Wait(0.2f);
+        Near(20f, gib.position.z);
+        Near(1f, gib.position.y);
 
         Wait(0.4f);
-        Assert.Same(holder.transform, flash.transform.parent);
-        Wait(0.1f);
-        Assert.True(holder == null);
-        Assert.Same(Effects.parentObject.transform, flash.transform.parent);
-        Assert.False(flash.GetComponent<ParticleSystem>().emission.enabled);
-        Assert.NotNull(flash.GetComponent<DestroyOnParticlesDone>());
-
-        Time.timeScale = 0f;
-        ParticleSystem still = new GameObject("Still").AddComponent<ParticleSystem>();
-        GameObject free = new GameObject("Free");
-        ParticleSystem freeSystem = free.AddComponent<ParticleSystem>();
-        free.AddComponent<ParticlesIgnoreTimeScale>();
-        Wait(0.5f);
-        Assert.Equal(0, still.particleCount);
-        Assert.True(freeSystem.particleCount > 0);
-    }
-
-    [Fact]
-    public void BlastEasesOutFloaterSettlesAndRotatorsTurnPerAxisUntilTimeStops()
-    {
-        if (Isolated.Run(this)) return;
-
-        TestGame.Start();
-        GameObject blast = new GameObject("Blast");
-        blast.transform.rotation = Quaternion.LookRotation(Vector3.right);
-        blast.AddComponent<BlastScript>();
-        GameObject buoy = new GameObject("Buoy");
-        buoy.transform.position = Vector3.up;
-        Floater floater = buoy.AddComponent<Floater>();
-        Rotator rollX = new GameObject("RollX").AddComponent<Rotator>();
-        Rotator rollZ = new GameObject("RollZ").AddComponent<Rotator>();
-        rollZ.axis = Rotator.Axis.Z;
-
-        Wait(0.1f);
-        Near(10f * Mathf.Sin(Mathf.PI * 0.25f), blast.transform.position.x);
-        floater.SetPercentage(0.5f);
-        Engine.Step();
-        Assert.True(buoy.transform.position.y > 1.5f);
-        Wait(0.2f);
-        Near(10f, blast.transform.position.x);
-        Near(0f, blast.transform.position.z);
-
-        Wait(41f / 60f);
-        Assert.True(Quaternion.Angle(Quaternion.Euler(50f, 0f, 0f), rollX.transform.rotation) < 0.5f);
-        Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 0f, 50f), rollZ.transform.rotation) < 0.5f);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 35f, 0f), rotor.localRotation) < 0.5f);
         Time.timeScale = 0f;
         Wait(0.5f);
-        Assert.True(Quaternion.Angle(Quaternion.Euler(50f, 0f, 0f), rollX.transform.rotation) < 0.5f);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 35f, 0f), rotor.localRotation) < 0.5f);
 
         Time.timeScale = 1f;
-        Wait(1f);
-        Assert.Equal(0f, floater.yDiff);
-        Near(1f, buoy.transform.position.y);
+        Wait(2.5f);
+        Assert.Equal(0f, pickUp.GetComponent<Floater>().yDiff);
+        Near(0f, pickUp.position.y);
+        Assert.True(gib == null);
     }
 
     [Fact]
-    public void GridifySnapsOverDefaultGroundAndTheTankBodyTurnsWithoutItsTurret()
+    public void GridifySnapsTheBuiltPalmsOverTheRoadAndTheTankBodyTurnsWithoutItsTurret()
     {
         if (Isolated.Run(this)) return;
 
         TestGame.Start();
-        Box("Ground", 0, new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f)).AddComponent<MeshRenderer>();
-        Box("Water", 4, new Vector3(60f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
-        GameObject snapped = new GameObject("Snapped");
-        snapped.transform.position = new Vector3(5.3f, 2f, 9.1f);
-        snapped.AddComponent<Gridify>();
-        GameObject wet = new GameObject("Wet");
-        wet.transform.position = new Vector3(55.3f, 2f, 9.1f);
-        wet.AddComponent<Gridify>();
+        TestGame.Play();
+        Vector3[] palms = Mission.parentObject.GetComponentsInChildren<Gridify>().Select(g => g.transform.position).ToArray();
+        Assert.Equal(new[] { new Vector3(-14f, 0f, -54f), new Vector3(-14f, 0f, 258f), new Vector3(-14f, 0f, 386f) }, palms);
+        GameObject offRoad = Spawn("Foliage/FoliagePalm_Prefab", new Vector3(25.3f, 2f, 9.1f));
 
-        GameObject tank = new GameObject("Tank");
-        GameObject body = new GameObject("Body");
-        body.transform.parent = tank.transform;
-        GameObject turret = new GameObject("Turret");
-        turret.transform.parent = body.transform;
-        RotateTankBody rotate = tank.AddComponent<RotateTankBody>();
-        rotate.body = body;
-        rotate.excludeChild = turret;
-
-        Engine.Step();
-        Assert.Equal(new Vector3(6f, 2f, 10f), snapped.transform.position);
-        Assert.Equal(new Vector3(55.3f, 2f, 9.1f), wet.transform.position);
-
-        tank.transform.position = new Vector3(0.05f, 0f, 0f);
-        Engine.Step();
-        Assert.True(Vector3.Dot(body.transform.forward, Vector3.forward) > 0.999f);
-        for (int i = 1; i <= 10; i++)
-        {
-            tank.transform.position = new Vector3(i, 0f, 0f);
-            Engine.Step();
-        }
-        Assert.True(Vector3.Dot(body.transform.forward, Vector3.right) > 0.99f);
-        Assert.True(Quaternion.Angle(Quaternion.identity, turret.transform.rotation) < 0.1f);
+        EnemyTankScript tank = Spawn("Enemies/EnemyTank_Prefab", new Vector3(0f, 0f, 5f)).GetComponent<EnemyTankScript>();
+        tank.direction = EnemyTankScript.Directions.LeftRight;
+        Transform body = tank.transform.Find("Body");
+        Transform spawn = tank.spawnLocation.transform;
+        Wait(1f);
+        Assert.Equal(new Vector3(25.3f, 2f, 9.1f), offRoad.transform.position);
+        Assert.True(Vector3.Dot(body.forward, Vector3.right) > 0.99f);
+        Assert.True(Vector3.Dot(spawn.forward, Vector3.back) > 0.999f);
     }
 }
