@@ -25,12 +25,15 @@ public static class Program
 
 /// <summary>
 /// The game's scene: the _Game object holding GameScript and its data, and the interface object
-/// with its panels. Each is created inactive, given the scene's values, then activated.
+/// with its panels. Loading it first unloads the scene before it, as the engine does; then each
+/// object is created inactive, given the scene's values, then activated.
 /// </summary>
 public static class Scene
 {
     public static GameScript Load(GameStateData.Scenes aScene)
     {
+        Engine.UnloadScene();
+
         GameObject interfaceObject = new GameObject("_Interface");
         interfaceObject.SetActive(false);
         interfaceObject.AddComponent<InterfaceScript>();

@@ -22,7 +22,7 @@ public class AnimalScript : DestructibleScript {
             GameObject car = Utils.FindTopParentWithTag(otherObj, "Damageable");
             PlayerScript carService = car.GetComponent<PlayerScript>();
             
-            float carSpeed = carService.currentForwardSpeed;
+            float carSpeed = (carService != null ? carService.currentForwardSpeed : 0f);
             
             // Both positions are flattened to Y 0, so the direction away from the car is
             // horizontal only.

@@ -237,6 +237,9 @@ public class BomberScript : SoldierScript
 
 	private void Explode()
 	{
+		// A second hit in the same frame finds the bomber already destroyed.
+		if(destroyed) return;
+
 		if(explosion != null)
 		{
 			explosion = explosion.Clone(Effects.parentObject);
@@ -278,6 +281,9 @@ public class BomberScript : SoldierScript
 	
 	public override void DestroySoldier(bool withBenefits)
 	{
+		if(destroyed) return;
+		destroyed = true;
+
 		// Deregisters before Destroy so Soldiers lookups stop returning this object in the same
 		// frame.
 		Soldiers.DeRegister(this);

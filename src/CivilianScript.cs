@@ -28,6 +28,8 @@ public class CivilianScript : MonoBehaviour
     private Vector3 velocity;
     private float deltaTime;
     private float timer;
+    // Set once the civilian is destroyed; Destroy only takes effect at the end of the frame.
+    private bool destroyed;
 
     Material sourceMaterial, hit;
     Renderer meshRenderer;
@@ -115,7 +117,7 @@ public class CivilianScript : MonoBehaviour
         if ((hitDuration == 0.0f) && (meshRenderer.sharedMaterial != sourceMaterial)) { meshRenderer.sharedMaterial = sourceMaterial; }
 
         //--------------------------------------------
-        if ((Game.state.paused) || (!Mission.active) || (state == States.Dead))
+        if ((Game.state.paused) || (!Mission.active))
         {
             return;
         }
@@ -185,9 +187,8 @@ public class CivilianScript : MonoBehaviour
 
             //------------------------
             case States.Dead:
-                // Unreachable while Dead, because Update returns early for that state;
-                // DestroyCivilian instead comes from the depth and fall checks or a slow body
-                // collision.
+                // A dead body is removed lifeTimeAfterDeath seconds after it died, unless the depth
+                // and fall checks or a slow body collision remove it first.
                 if (lifeTimeAfterDeath > 0.0f)
                 {
                     lifeTimeAfterDeath -= deltaTime;
@@ -247,7 +248,7 @@ public class CivilianScript : MonoBehaviour
             PlayerScript player = enemyObject.GetComponent<PlayerScript>();
 
             // "Add" the velocity of the runner and impulse it in direction that the killer came from
-            float forwardSpeed = player.currentForwardSpeed;
+            float forwardSpeed = (player != null ? player.currentForwardSpeed : 0.0f);
 
             Vector3 dir = (gameObject.transform.position.SetY(0) - enemyObject.transform.position.SetY(0)).normalized;
 
@@ -342,10 +343,13 @@ public class CivilianScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Always deregisters first; withBenefits adds the blood and death sound.
+    /// Runs once and deregisters first; withBenefits adds the blood and death sound.
     /// </summary>
     public virtual void DestroyCivilian(bool withBenefits)
     {
+        if (destroyed) { return; }
+        destroyed = true;
+
         Civilians.DeRegister (this);
         if(withBenefits)
         {

@@ -17,6 +17,7 @@ public static class Civilians
 
 		parentObject = GameObject.Find("_Civilians");
 		if(parentObject == null) parentObject = new GameObject("_Civilians");
+		GameObject.DontDestroyOnLoad(parentObject);
 
 		Debug.Log("[Civilians] Available...");
 	}

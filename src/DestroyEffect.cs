@@ -34,11 +34,13 @@ public class DestroyEffect : MonoBehaviour
 			}
 
 			// If this object holds a particle system itself, the DestroyOnParticlesDone added to
-			// it removes it later instead.
+			// it removes it later instead, and this component is done.
 			if(foundSelf == false) 
 			{ 
 				Destroy(gameObject);
 			}
+
+			Destroy(this);
 		}
 	}
 }

@@ -11,6 +11,8 @@ public class DestructibleScript : MonoBehaviour
 
 	// --- Privates ---
 	internal Rigidbody rigidBody;
+	// Set once the object is destroyed; Destroy only takes effect at the end of the frame.
+	private bool destroyed;
 
 	void Start()
 	{
@@ -56,6 +58,9 @@ public class DestructibleScript : MonoBehaviour
 
 	public void DestroyDestructible()
 	{
+		if(destroyed) return;
+		destroyed = true;
+
 		Effects.AddDestruction(gameObject);
 
 		Destructibles.DeRegister(this);

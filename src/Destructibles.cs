@@ -17,6 +17,7 @@ public static class Destructibles
 
 		parentObject = GameObject.Find("_Destructibles");
 		if(parentObject == null) parentObject = new GameObject("_Destructibles");
+		GameObject.DontDestroyOnLoad(parentObject);
 
 		Debug.Log("[Destructibles] Available...");
 	}

@@ -9,8 +9,8 @@ public static class Effects
 	static Dictionary<string, int> ex;
 
 	/// <summary>
-	/// Reuses an existing "_Effects" object from the scene, otherwise creates one, so every effect
-	/// shares one parent that Reset can clear.
+	/// Reuses an existing "_Effects" object from the scene, otherwise creates one, and keeps it
+	/// across scene loads, so every effect shares one parent that Reset can clear.
 	/// </summary>
 	static Effects()
 	{
@@ -20,6 +20,7 @@ public static class Effects
 		{
 			parentObject = new GameObject ("_Effects");
 		}
+		GameObject.DontDestroyOnLoad(parentObject);
 
 		Debug.Log("[Effects] Available...");
 	}

@@ -17,6 +17,7 @@ public static class Enemies
 
 		parentObject = GameObject.Find ("_Enemies");
 		if(parentObject == null) parentObject = new GameObject ("_Enemies");
+		GameObject.DontDestroyOnLoad(parentObject);
 
 		Debug.Log("[Enemies] Available...");
 	}

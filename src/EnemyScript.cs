@@ -31,6 +31,8 @@ public class EnemyScript : MonoBehaviour
 	private bool hitMaterialsOn;
 	private MeshRenderer[] meshRenderers;
 	private Dictionary<MeshRenderer, Material[]> sourceMaterials;
+	// Set once the enemy is destroyed; Destroy only takes effect at the end of the frame.
+	private bool destroyed;
 
 	// --- Privates ---
 	internal Rigidbody rigidBody;
@@ -196,6 +198,9 @@ public class EnemyScript : MonoBehaviour
 
 	public void Die(PlayerScript aPlayer)
 	{
+		// A second hit in the same frame finds the enemy already destroyed.
+		if(destroyed) return;
+
 		// --- Give score ---
 		if(aPlayer != null) 
 		{
@@ -207,8 +212,7 @@ public class EnemyScript : MonoBehaviour
 		// --- Death effect ---
 		if(deathEffect != null) 
 		{
-			// This replaces the field with the spawned instance, so any later Die call would clone
-			// that instance rather than the prefab.
+			// This replaces the field with the spawned instance.
 			deathEffect = deathEffect.Clone(Effects.parentObject);
 			
 			deathEffect.AddComponent<DestroyOnParticlesDone>();
@@ -228,6 +232,9 @@ public class EnemyScript : MonoBehaviour
 
 	public void DestroyEnemy(bool withBenefits)
 	{
+		if(destroyed) return;
+		destroyed = true;
+
 		Enemies.DeRegister (this);
 
 		if(withBenefits)

@@ -26,8 +26,8 @@ public class Gridify : MonoBehaviour
 		if(result)
 		{
 			GameObject hitObject = rayCastHit.collider.gameObject;
-			// The hit object needs a Renderer. Its bounds size is read here but not used.
-			Bounds bounds = hitObject.GetComponent<Renderer>().bounds;
+			// The bounds of the collider that was hit; their size is read here but not used.
+			Bounds bounds = rayCastHit.collider.bounds;
 			Vector3 size = bounds.size;
 			
 			gridPosition = rayCastHit.point;

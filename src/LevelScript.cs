@@ -2,14 +2,15 @@ using UnityEngine;
 
 public class LevelScript : MonoBehaviour
 {
-    private bool initialized = false;
+    private static bool initialized = false;
 
     public static LevelScript instance { get; private set; }
 
     public LevelData currentLevel;
 
     /// <summary>
-    /// The flag makes repeated Awake calls do nothing on an object that survives scene loads.
+    /// The flag is shared by every copy, so the copy that a reloaded scene brings neither sets up
+    /// again nor takes over instance from the one kept alive across scene loads.
     /// </summary>
     void Awake()
     {

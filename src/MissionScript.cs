@@ -2,14 +2,15 @@ using UnityEngine;
 
 public class MissionScript : MonoBehaviour
 {
-    private bool initialized = false;
+    private static bool initialized = false;
 
     public static MissionScript instance { get; private set; }
 
     public MissionData currentMission;
 
     /// <summary>
-    /// The flag stops a second set-up on an object kept alive across scene loads.
+    /// The flag is shared by every copy, so the copy that a reloaded scene brings neither sets up
+    /// again nor takes over instance from the one kept alive across scene loads.
     /// </summary>
     void Awake()
     {

@@ -137,7 +137,7 @@ public class NorronorApi : ApiManagerScript
                 url = "http://ads.tracking.example/RealMedia/ads/adstream_sx.ads/tracking.example/hammer2_loadgame/184856@x01";
                 break;
             case "MoreGamesButton":
-                url = "http://ads.tracking.example/RealMedia/ads/adstream_sx.ads/tracking.example/hammer2_moregames_button/184856@x01  ";
+                url = "http://ads.tracking.example/RealMedia/ads/adstream_sx.ads/tracking.example/hammer2_moregames_button/184856@x01";
                 break;
             case "BrandingButton":
                 url = "http://ads.tracking.example/RealMedia/ads/adstream_sx.ads/tracking.example/hammer2_norronorlogo_button/184856@x01";
@@ -231,6 +231,7 @@ public class NorronorApi : ApiManagerScript
                 screenString = "data:image/jpeg;base64,"+jpg;
                 break;
         }
+        UnityEngine.Object.Destroy(screen);
     }
     
     /// <summary>

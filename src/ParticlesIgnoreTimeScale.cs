@@ -14,8 +14,8 @@ public class ParticlesIgnoreTimeScale : MonoBehaviour
 		foreach(ParticleSystem system in systems)
 		{
 			// Advances particles by real time without restarting them, so they keep moving while
-			// timeScale is 0.
-			system.Simulate(Time.unscaledDeltaTime, true, false);
+			// timeScale is 0. Each system is in the list, so none advances its children too.
+			system.Simulate(Time.unscaledDeltaTime, false, false);
 		}
 	}
 }

@@ -14,6 +14,7 @@ public static class PickUps
 	{
 		parentObject = GameObject.Find("_PickUps");
 		if(parentObject == null) parentObject = new GameObject("_PickUps");
+		GameObject.DontDestroyOnLoad(parentObject);
 
 		Debug.Log("[PickUps] Available...");
 	}

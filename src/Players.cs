@@ -16,6 +16,7 @@ public static class Players
 
 		parentObject = GameObject.Find("_Players");
 		if(parentObject == null) parentObject = new GameObject("_Players");
+		GameObject.DontDestroyOnLoad(parentObject);
 
 		Debug.Log("[Players] Available...");
 	}

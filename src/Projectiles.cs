@@ -27,6 +27,7 @@ public static class Projectiles
 		{
 			parentObject = new GameObject("_Projectiles");
 		}
+		GameObject.DontDestroyOnLoad(parentObject);
 		
 		Debug.Log("[Projectiles] Available...");
 	}

@@ -15,9 +15,8 @@ public class RotateTankBody : MonoBehaviour
 
 	void Start()
 	{
-		previousPosition = gameObject.transform.position;
-		// excludeChild is read here without a null check, so it must be assigned before Start.
-		sourceRotation = excludeChild.transform.rotation;
+		previousPosition = gameObject.transform.position.SetY(0f);
+		if(excludeChild != null) sourceRotation = excludeChild.transform.rotation;
 	}
 
 	void Update()

@@ -51,6 +51,8 @@ public class SoldierScript : MonoBehaviour
 	protected float hitDuration;
 	protected Material sourceMaterial;
 	private bool hitMaterialOn;
+	// Set once the soldier is destroyed; Destroy only takes effect at the end of the frame.
+	protected bool destroyed;
 
 	internal GameObject soldier;
 	internal Rigidbody rigidBody;
@@ -153,10 +155,14 @@ public class SoldierScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Always deregisters first; withBenefits adds the pickup drop, the blood and the death sound.
+	/// Runs once and deregisters first; withBenefits adds the pickup drop, the blood and the death
+	/// sound.
 	/// </summary>
 	public virtual void DestroySoldier(bool withBenefits)
 	{
+		if(destroyed) return;
+		destroyed = true;
+
 		Soldiers.DeRegister(this);
 
 		if(withBenefits)

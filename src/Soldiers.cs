@@ -25,6 +25,7 @@ public static class Soldiers
 
 		parentObject = GameObject.Find("_Soldiers");
 		if(parentObject == null) parentObject = new GameObject("_Soldiers");
+		GameObject.DontDestroyOnLoad(parentObject);
 
 		Debug.Log("[Soldiers] Available...");
 	}

@@ -68,11 +68,15 @@ public class ZennodorApi : ApiManagerScript
             return;
         }
         int awardID = (int)aDataDictionary["awardID"];
+        
+        if (!aDataDictionary.ContainsKey("name"))
+        {
+            Debug.Log("[ZennodorApi] GiveAward(). Can't make the call since the dictionary needs a 'name' key.");
+            return;
+        }
         Debug.Log("[ZennodorApi] GiveAward() AwardID was: "+awardID);
 
         Debug.Log("[ZennodorApi] GiveAward() Making a fake call... Bleep! Bleep!");
-        // Reads "name" without checking for it first, so a dictionary without that key throws
-        // KeyNotFoundException.
         ODRAnalytics.AchievementGained((string)aDataDictionary["name"]);
     }
     

@@ -75,6 +75,14 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
+		// Stand-in only: what loading another scene does first; every root object that
+		// DontDestroyOnLoad does not keep is destroyed with its children.
+		public static void UnloadScene()
+		{
+			foreach (GameObject go in objects.ToArray())
+				if ((object)go.m_Transform.m_Parent == null && !go.m_KeepOnLoad) DestroyNow(go);
+		}
+
 		static bool IsLive(MonoBehaviour b) { return !b.m_Destroyed && b.m_Enabled && b.m_Awoken && b.m_GameObject.activeInHierarchy; }
 
 		// A message method by name at any access level, the most derived first (so overrides win).

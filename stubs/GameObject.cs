@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal readonly Transform m_Transform;
 		internal bool m_Active = true;
 		internal bool m_Asset;		// a prefab asset: not in the scene, never awake or updated
+		internal bool m_KeepOnLoad;	// DontDestroyOnLoad: a root object kept when the scene is unloaded
 
 		public string tag = "Untagged";
 		public int layer;

@@ -39,7 +39,12 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (obj) Engine.QueueDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object target) { }
+		public static void DontDestroyOnLoad(Object target)
+		{
+			Component c = target as Component;
+			GameObject go = (object)c != null ? c.m_GameObject : target as GameObject;
+			if (go) go.m_KeepOnLoad = true;
+		}
 
 		public static Object[] FindObjectsOfType(Type type)
 		{

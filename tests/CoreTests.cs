@@ -162,9 +162,9 @@ public class CoreTests
         ThirdPartyApi.SubmitScore(new Dictionary<string, object>());
         ThirdPartyApi.ShowLeaderboards(new Dictionary<string, object> { { "level", 1 } });
         ThirdPartyApi.GiveAward(new Dictionary<string, object> { { "name", "LevelUp" } });
+        ThirdPartyApi.GiveAward(new Dictionary<string, object> { { "awardID", 1 } });
         Assert.Empty(Analytics.events);
 
-        Assert.Throws<KeyNotFoundException>(() => ThirdPartyApi.GiveAward(new Dictionary<string, object> { { "awardID", 1 } }));
         ThirdPartyApi.GiveAward(new Dictionary<string, object> { { "awardID", 1 }, { "name", "LevelUp" } });
         Assert.Equal(new[] { "LevelUp" }, Gained());
     }

@@ -166,6 +166,14 @@ public class EntityTests
         Assert.Equal(new Vector3(0f, 0f, 10f), PickUps.parentObject.transform.GetChild(0).position);
         Engine.Step();
         Assert.Equal(Soldiers.Types.Fighter, Assert.Single(Soldiers.allSoldiers).type);
+
+        // Two killing hits in one frame: one death, one reward.
+        EnemyScript second = Spawn("Enemies/EnemyTurret_Prefab", new Vector3(5f, 0f, 10f)).GetComponent<EnemyScript>();
+        Engine.Step();
+        second.Damage(player, 3);
+        second.Damage(player, 3);
+        Assert.Equal(20, player.score);
+        Assert.Equal(2, PickUps.parentObject.transform.childCount);
     }
 
     [Fact]
@@ -354,6 +362,15 @@ public class EntityTests
         Assert.Empty(Civilians.allCivilians);
         Engine.Step();
         Assert.True(runner == null && swimmer == null);
+
+        // Struck by an object on the player's layer that is no player, and removed while dead.
+        CivilianScript struck = Spawn("Civilians/Civilian_Prefab", new Vector3(-5f, 0f, 20f)).GetComponent<CivilianScript>();
+        Engine.Step();
+        struck.gameObject.SendMessage("OnCollisionEnter", Hit(Box("Stray", 9, Vector3.zero, Vector3.one).transform, Vector3.left));
+        Assert.Equal(CivilianScript.States.Dead, struck.state);
+        Wait(3.1f);
+        Assert.True(struck == null);
+        Assert.Empty(Civilians.allCivilians);
     }
 
     [Fact]
@@ -454,9 +471,21 @@ public class EntityTests
         Wait(2f);
         Assert.True(done == null && destruction == null);
         Assert.True(kept != null);
+
+        // A DestroyEffect on an object that holds its own system hands it over once.
+        GameObject held = Effects.Create("Effects/Misc/BloodBurst_PS", Vector3.zero, false);
+        held.AddComponent<DestroyEffect>().time = 0f;
+        Engine.Step();
+        Engine.Step();
+        Assert.Single(held.GetComponentsInChildren<DestroyOnParticlesDone>());
         Effects.Reset();
         Engine.Step();
         Assert.True(kept == null);
+        Assert.True(Effects.parentObject != null);
+
+        // Another scene loaded keeps the parent.
+        Scene.Load(GameStateData.Scenes.Level);
+        Engine.Step();
         Assert.True(Effects.parentObject != null);
     }
 
@@ -477,9 +506,12 @@ public class EntityTests
         Time.timeScale = 0f;
         ParticleSystem still = Effects.Create("Effects/Misc/BloodBurst_PS", Vector3.zero).GetComponent<ParticleSystem>();
         ParticleSystem free = Effects.Create("Effects/Misc/Explosion_PS", Vector3.zero).GetComponent<ParticleSystem>();
+        ParticleSystem nested = Effects.Create("Effects/Misc/Explosion_PS", Vector3.zero).GetComponent<ParticleSystem>();
+        nested.transform.parent = free.transform;
         Wait(0.3f);
         Assert.Equal(0, still.particleCount);
         Assert.True(free.particleCount > 0);
+        Assert.Equal(free.particleCount, nested.particleCount);
         Wait(2f);
         Assert.True(free == null);
     }
@@ -533,13 +565,19 @@ public class EntityTests
         Vector3[] palms = Mission.parentObject.GetComponentsInChildren<Gridify>().Select(g => g.transform.position).ToArray();
         Assert.Equal(new[] { new Vector3(-14f, 0f, -54f), new Vector3(-14f, 0f, 258f), new Vector3(-14f, 0f, 386f) }, palms);
         GameObject offRoad = Spawn("Foliage/FoliagePalm_Prefab", new Vector3(25.3f, 2f, 9.1f));
+        Box("Bare", 0, new Vector3(60f, -0.5f, 0f), new Vector3(10f, 1f, 10f));
+        GameObject overBare = Spawn("Foliage/FoliagePalm_Prefab", new Vector3(61.3f, 2f, 1.1f));
 
-        EnemyTankScript tank = Spawn("Enemies/EnemyTank_Prefab", new Vector3(0f, 0f, 5f)).GetComponent<EnemyTankScript>();
+        // A tank above the ground does not tip its body on its first frame.
+        EnemyTankScript tank = Spawn("Enemies/EnemyTank_Prefab", new Vector3(0f, 1f, 5f)).GetComponent<EnemyTankScript>();
         tank.direction = EnemyTankScript.Directions.LeftRight;
         Transform body = tank.transform.Find("Body");
         Transform spawn = tank.spawnLocation.transform;
+        Engine.Step();
+        Near(0f, body.forward.y);
         Wait(1f);
         Assert.Equal(new Vector3(25.3f, 2f, 9.1f), offRoad.transform.position);
+        Assert.Equal(new Vector3(62f, 2f, 2f), overBare.transform.position);
         Assert.True(Vector3.Dot(body.forward, Vector3.right) > 0.99f);
         Assert.True(Vector3.Dot(spawn.forward, Vector3.back) > 0.999f);
     }
