@@ -25,7 +25,6 @@ public class Gridify : MonoBehaviour
 		
 		if(result)
 		{
-			GameObject hitObject = rayCastHit.collider.gameObject;
 			// The bounds of the collider that was hit; their size is read here but not used.
 			Bounds bounds = rayCastHit.collider.bounds;
 			Vector3 size = bounds.size;
